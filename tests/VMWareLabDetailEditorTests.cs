@@ -1,6 +1,7 @@
 namespace VMWareLabWorkflowsDataContracts.Tests
 {
     using System.Collections.Generic;
+    using System.ComponentModel.Design;
     using Microsoft.TeamFoundation.Build.Workflow.Activities;
     using Microsoft.TeamFoundation.Lab.Workflow.Activities;
     using Xunit;
@@ -40,6 +41,17 @@ namespace VMWareLabWorkflowsDataContracts.Tests
             Assert.Equal(new[] { 8, 9 }, copy.TestParameters.TestSuiteIdList);
             Assert.True(copy.AutomatedTestSettings.RunAutomatedTests);
             Assert.NotNull(copy.AutomatedTestSettings.TestSpecList);
+        }
+
+        [Fact]
+        public void EditValueWithoutEditorServiceOpensNoDialogAndHandsBackACopy()
+        {
+            var details = new VMWareLabWorkflowDetails { TestParameters = new RunTestDetails { TestPlanId = 7 } };
+
+            var copy = (VMWareLabWorkflowDetails)new VMWareLabDetailEditor().EditValue(null, new ServiceContainer(), details);
+
+            Assert.NotSame(details, copy);
+            Assert.Equal(7, copy.TestParameters.TestPlanId);
         }
     }
 }

@@ -34,6 +34,13 @@ namespace Microsoft.TeamFoundation.Build.Client
         BuildController BuildController { get; }
     }
 
+    public class BuildDefinition : IBuildDefinition
+    {
+        public string TeamProject { get; set; }
+        public BuildServer BuildServer { get; set; }
+        public BuildController BuildController { get; set; }
+    }
+
     public class BuildServer
     {
         public TfsTeamProjectCollection TeamProjectCollection { get; set; }

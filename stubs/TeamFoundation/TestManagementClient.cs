@@ -105,4 +105,56 @@ namespace Microsoft.TeamFoundation.TestManagement.Client
             return this;
         }
     }
+
+    /// <summary>
+    /// The test management service of a team project collection, holding its team projects by name.
+    /// </summary>
+    public class TestManagementService : ITestManagementService
+    {
+        public TestManagementService()
+        {
+            TeamProjects = new Dictionary<string, TestManagementTeamProject>();
+        }
+
+        public Dictionary<string, TestManagementTeamProject> TeamProjects { get; private set; }
+
+        public TestManagementTeamProject GetTeamProject(string projectName)
+        {
+            return TeamProjects[projectName];
+        }
+    }
+
+    public class TestPlan : ITestPlan
+    {
+        public int Id { get; set; }
+        public string Name { get; set; }
+        public IStaticTestSuite RootSuite { get; set; }
+    }
+
+    public class StaticTestSuite : IStaticTestSuite
+    {
+        public StaticTestSuite()
+        {
+            SubSuites = new List<ITestSuiteBase>();
+        }
+
+        public int Id { get; set; }
+        public string Title { get; set; }
+        public IStaticTestSuite Parent { get; set; }
+        public IList<ITestSuiteBase> SubSuites { get; private set; }
+
+        public TestSuiteType TestSuiteType
+        {
+            get { return TestSuiteType.StaticTestSuite; }
+        }
+    }
+
+    /// <summary>
+    /// A named object of a team project: a test setting, environment or configuration.
+    /// </summary>
+    public class TestObject : ITestSettings, ITestEnvironment, ITestConfiguration
+    {
+        public int Id { get; set; }
+        public string Name { get; set; }
+    }
 }
