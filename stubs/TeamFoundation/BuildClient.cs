@@ -21,10 +21,7 @@ namespace Microsoft.TeamFoundation.Build.Client
     {
         public BuildActivityAttribute(HostEnvironmentOption hostEnvironmentOption)
         {
-            HostEnvironmentOption = hostEnvironmentOption;
         }
-
-        public HostEnvironmentOption HostEnvironmentOption { get; private set; }
     }
 
     public interface IBuildDefinition
