@@ -7,7 +7,8 @@ namespace VMWareLabWorkflowsDataContracts
 	/// <summary>
 	/// Serializable and expandable so it can be stored with the workflow arguments and edited as
 	/// nested properties in a property grid. The password is kept as a plain string along with the
-	/// other connection details.
+	/// other connection details in the stored definition; the property grid and the environment page
+	/// mask it.
 	/// </summary>
 	[Serializable]
 	[TypeConverter(typeof(ExpandableObjectConverter))]
@@ -21,6 +22,7 @@ namespace VMWareLabWorkflowsDataContracts
 		[Browsable(true)]
 		public string UserName { get; set; }
 		[Browsable(true)]
+		[PasswordPropertyText(true)]
 		public string Password { get; set; }
 		[Browsable(true)]
 		public bool RevertToSnapshot { get; set; }

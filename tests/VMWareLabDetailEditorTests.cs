@@ -1,6 +1,7 @@
 namespace VMWareLabWorkflowsDataContracts.Tests
 {
     using System.Collections.Generic;
+    using System.ComponentModel;
     using System.ComponentModel.Design;
     using Microsoft.TeamFoundation.Build.Workflow.Activities;
     using Microsoft.TeamFoundation.Lab.Workflow.Activities;
@@ -52,6 +53,16 @@ namespace VMWareLabWorkflowsDataContracts.Tests
 
             Assert.NotSame(details, copy);
             Assert.Equal(7, copy.TestParameters.TestPlanId);
+        }
+
+        [Fact]
+        public void PropertyGridMasksTheServerPassword()
+        {
+            var environmentDetails = new VMWareLabEnvironmentDetails { Password = "secret" };
+
+            var password = TypeDescriptor.GetConverter(environmentDetails).GetProperties(environmentDetails)["Password"];
+
+            Assert.True(((PasswordPropertyTextAttribute)password.Attributes[typeof(PasswordPropertyTextAttribute)]).Password);
         }
     }
 }

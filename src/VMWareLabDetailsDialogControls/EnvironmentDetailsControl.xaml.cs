@@ -11,7 +11,14 @@ namespace VMWareLabWorkflowsDataContracts.VMWareLabDetailsDialogControls
 		public EnvironmentDetailsControl()
 		{
 			this.InitializeComponent();
-			this.DataContext = new EnvironmentDetailsViewModel();
+			var viewModel = new EnvironmentDetailsViewModel();
+			this.DataContext = viewModel;
+			if (viewModel.VmWareLabEnvironmentDetails != null)
+			{
+				// A PasswordBox cannot be bound, so the saved password is copied in and each change copied back.
+				this.passwordBox.Password = viewModel.VmWareLabEnvironmentDetails.Password;
+				this.passwordBox.PasswordChanged += (sender, e) => viewModel.VmWareLabEnvironmentDetails.Password = this.passwordBox.Password;
+			}
 		}
 	}
 }

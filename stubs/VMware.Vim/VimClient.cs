@@ -36,6 +36,11 @@ namespace VMware.Vim
             loggedIn = true;
         }
 
+        public void Logout()
+        {
+            loggedIn = false;
+        }
+
         /// <summary>
         /// Returns the server's entities of the given type; the inventory is flat, so the begin
         /// entity, filter and properties narrow nothing.

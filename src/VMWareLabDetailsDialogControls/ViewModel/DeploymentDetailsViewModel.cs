@@ -45,7 +45,11 @@ namespace VMWareLabWorkflowsDataContracts.VMWareLabDetailsDialogControls.ViewMod
         public DeploymentScript SelectedDeploymentScript
         {
             get { return _selectedDeploymentScript; }
-            set { _selectedDeploymentScript = value; }
+            set
+            {
+                _selectedDeploymentScript = value;
+                this.OnPropertyChanged("SelectedDeploymentScript");
+            }
         }
 
         public DeploymentDetailsViewModel()
@@ -108,8 +112,8 @@ namespace VMWareLabWorkflowsDataContracts.VMWareLabDetailsDialogControls.ViewMod
             {
                 // A stored entry splits into up to three parts: "Agent1#C:\run.cmd#-x" gives agent
                 // "Agent1", path "C:\run.cmd" and arguments "-x". Missing parts stay unset, and a
-                // "#" inside the arguments would start a fourth part that is dropped.
-                var split = strScript.Split('#');
+                // "#" inside the arguments stays part of them.
+                var split = strScript.Split(new[] { '#' }, 3);
                 if (split.Any())
                 {
                     var script = new DeploymentScript();

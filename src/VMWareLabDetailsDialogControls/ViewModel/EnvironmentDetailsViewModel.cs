@@ -145,8 +145,8 @@ namespace VMWareLabWorkflowsDataContracts.VMWareLabDetailsDialogControls.ViewMod
             try
             {
                 // Assemblies the vSphere SDK cannot find are resolved from this assembly's folder.
-                // The handler is added again on every connect, so repeated connects stack
-                // duplicate handlers.
+                // The handler is removed first, so repeated connects keep only one.
+                AppDomain.CurrentDomain.AssemblyResolve -= CurrentDomainAssemblyResolve;
                 AppDomain.CurrentDomain.AssemblyResolve += CurrentDomainAssemblyResolve;
 
                 AvailableVirtualMachines.Clear();
@@ -186,6 +186,7 @@ namespace VMWareLabWorkflowsDataContracts.VMWareLabDetailsDialogControls.ViewMod
                         AvailableVirtualMachines.Add(virtualMachine);
                     }
                 }
+                vimClient.Logout();
                 SelectedVirtualMachines.CollectionChanged += SelectedVirtualMachinesChanged;
                 SelectedVirtualMachines.ItemPropertyChanged += SelectedVirtualMachinesItemChanged;
 
