@@ -18,7 +18,7 @@ namespace VMWareLabWorkflowsDataContracts
         /// </summary>
         protected override void Execute(CodeActivityContext context)
         {
-            VMWareLabWorkflowDetails v = context.GetValue(this.VMWareLabWorkflowDetails);
+            context.GetValue(this.VMWareLabWorkflowDetails);
         }
     }
 }

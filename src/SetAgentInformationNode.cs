@@ -27,11 +27,11 @@ namespace VMWareLabWorkflowsDataContracts
             IBuildDetail buildDetail = context.GetExtension<IBuildDetail>();
 
             // First we look to see if there is already an agent information info node. If there is, we will reuse it.
-            IBuildInformationNode n = buildDetail.Information.GetNodesByType(AgentInformationNode.Name).FirstOrDefault();
+            IBuildInformationNode existingNode = buildDetail.Information.GetNodesByType(AgentInformationNode.Name).FirstOrDefault();
 
             // Otherwise we will create a new one
             AgentInformationNode information = null;
-            if (n == null)
+            if (existingNode == null)
             {
                 // A new node gets its Type set before wrapping, so later lookups by
                 // AgentInformationNode.Name find it.
@@ -41,7 +41,7 @@ namespace VMWareLabWorkflowsDataContracts
             }
             else
             {
-                information = new AgentInformationNode(buildDetail.Information.GetNodesByType(AgentInformationNode.Name).FirstOrDefault());
+                information = new AgentInformationNode(existingNode);
             }
 
             // Store the MSTest Exception message and results in the agent info node

@@ -42,8 +42,7 @@ namespace VMWareLabWorkflowsDataContracts
                         {
                             // Cloning after OK captures the edits made in place on value and hands
                             // back a new instance, so the host treats the property as changed.
-                            var cloned_value = ObjectCloner.Clone<VMWareLabWorkflowDetails>((VMWareLabWorkflowDetails)value);
-                            return cloned_value;
+                            return ObjectCloner.Clone<VMWareLabWorkflowDetails>((VMWareLabWorkflowDetails)value);
                         }
                     }
                 }
