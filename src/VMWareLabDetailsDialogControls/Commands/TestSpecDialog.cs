@@ -33,10 +33,10 @@ namespace VMWareLabWorkflowsDataContracts.VMWareLabDetailsDialogControls.Command
         public TestSpecDialog()
         {
              // Load the Microsoft.TeamFoundation.Build.Controls.TestSpecListEditor from the Microsoft.TeamFoundation.Build.Controls assembly
-            var templatesListControlAssembly = System.Reflection.Assembly.Load("Microsoft.TeamFoundation.Build.Controls, Version=11.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a");
+            var buildControlsAssembly = System.Reflection.Assembly.Load("Microsoft.TeamFoundation.Build.Controls, Version=11.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a");
             // GetType returns null if the type is absent, and ShowEditor then does nothing rather
             // than throwing.
-            this.testSpecEditor = templatesListControlAssembly.GetType("Microsoft.TeamFoundation.Build.Controls.TestSpecListEditor");
+            this.testSpecEditor = buildControlsAssembly.GetType("Microsoft.TeamFoundation.Build.Controls.TestSpecListEditor");
             // The service provider is captured at construction, so the editor must have stored it
             // on VMWareWizzardDataInstance before this dialog is created.
             this.serviceProvider = VMWareWizardData.VMWareWizzardDataInstance.ServiceProvider;

@@ -223,11 +223,11 @@ namespace VMWareLabWorkflowsDataContracts.VMWareLabDetailsDialogControls.ViewMod
 		/// The root suite is included in the result. Only static suites are expanded, because other
 		/// suite types have no sub-suites.
 		/// </summary>
-		private static IEnumerable<ITestSuiteBase> GetTestSuiteRecursive(IStaticTestSuite testSuites)
+		private static IEnumerable<ITestSuiteBase> GetTestSuiteRecursive(IStaticTestSuite rootSuite)
 		{
 			var testSuitesList = new List<ITestSuiteBase>();
 			var stack = new Stack<ITestSuiteBase>();
-			stack.Push(testSuites);
+			stack.Push(rootSuite);
 			while (stack.Count > 0)
 			{
 				var suite = stack.Pop();
