@@ -20,7 +20,7 @@ namespace VMWareLabWorkflowsDataContracts.VMWareLabDetailsDialogControls
 		/// </summary>
 		private void Hyperlink_MouseDown(object sender, MouseButtonEventArgs e)
 		{
-			Process.Start(new ProcessStartInfo((((System.Windows.Documents.Hyperlink)(sender)).NavigateUri).AbsoluteUri));
+			Process.Start(new ProcessStartInfo(((System.Windows.Documents.Hyperlink)sender).NavigateUri.AbsoluteUri));
 			e.Handled = true;
 		}
 	}

@@ -54,19 +54,17 @@ namespace VMWareLabWorkflowsDataContracts.VMWareLabDetailsDialogControls.Command
             // Although we are versioning the assembly, we are just building against it. We don't actually care about
             // the version of the data our current assembly is trying to deserialize. Therefore, we compute
             // a new typeName that includes our current version of the assembly instead.
-            string assemblyVersionString = assemblyName;
             Type resolvedType = null;
             // The type is resolved against the currently loaded assembly first, so data written by
             // a different version of this assembly still binds to the current types.
             string executingAssemblyName = Assembly.GetExecutingAssembly().FullName;
-            assemblyName = executingAssemblyName;
-            resolvedType = Type.GetType(String.Format("{0}, {1}" , typeName, assemblyName));
+            resolvedType = Type.GetType(String.Format("{0}, {1}" , typeName, executingAssemblyName));
             // The type could not be found in the current assembly, so fall back to the original assembly name.
             if (resolvedType == null)
             {
                 // Returns null when neither name resolves, leaving the formatter to handle the
                 // missing type.
-                resolvedType = Type.GetType(String.Format("{0}, {1}" , typeName, assemblyVersionString));
+                resolvedType = Type.GetType(String.Format("{0}, {1}" , typeName, assemblyName));
             }
             return resolvedType;
         }

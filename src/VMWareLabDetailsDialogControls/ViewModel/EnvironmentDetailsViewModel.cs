@@ -230,9 +230,7 @@ namespace VMWareLabWorkflowsDataContracts.VMWareLabDetailsDialogControls.ViewMod
                 var fullPath = System.IO.Path.Combine(path, binFile + ".dll");
 
                 // Try to load the assembly.
-                var assembly = Assembly.LoadFrom(fullPath);
-
-                return (assembly);
+                return Assembly.LoadFrom(fullPath);
             }
             catch (Exception)
             {

@@ -181,7 +181,7 @@ namespace VMWareLabWorkflowsDataContracts.VMWareLabDetailsDialogControls.ViewMod
 			}
 			catch (Exception ex)
 			{
-				MessageBox.Show(ex.Message, String.Format("Error GetSelectedTestSuitesString"), MessageBoxButton.OK, MessageBoxImage.Error);
+				MessageBox.Show(ex.Message, "Error GetSelectedTestSuitesString", MessageBoxButton.OK, MessageBoxImage.Error);
 			}
 		}
 
